@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="GenericAjaxList.aspx.cs" Inherits="management_GenericAjaxList" %>

@@ -1,0 +1,28 @@
+// Stand-in for the larger program's sign-in: sets the session values that the pages read
+// (userid, LastFinYear, FinYearEnd, userlastsegment) from the request, then goes to ReturnUrl.
+// No password: it is not a sign-in service. Mapped at /signin.axd in web.config.
+using System.Web;
+using System.Web.SessionState;
+
+public class SignIn : IHttpHandler, IRequiresSessionState
+{
+    static readonly string[] Fields = { "userid", "LastFinYear", "FinYearEnd", "userlastsegment" };
+
+    public bool IsReusable { get { return true; } }
+
+    public void ProcessRequest(HttpContext context)
+    {
+        HttpRequest q = context.Request;
+        if (q["userid"] == null)
+        {
+            string form = "<form method='get'>";
+            foreach (string f in Fields) form += f + " <input name='" + f + "'/><br/>";
+            context.Response.Write(form + "<input type='hidden' name='ReturnUrl' value=\"" + HttpUtility.HtmlAttributeEncode(q["ReturnUrl"]) + "\"/><input type='submit' value='Sign in'/></form>");
+            return;
+        }
+        foreach (string f in Fields) context.Session[f] = q[f];
+        string back = q["ReturnUrl"];
+        if (back != null && back.StartsWith("/")) context.Response.Redirect(back);
+        else context.Response.Write("Signed in as " + HttpUtility.HtmlEncode(q["userid"]));
+    }
+}
