@@ -30,8 +30,8 @@ end $$;
 -- Exchanges with their addresses, phone numbers and e-mails (the child rows' entity is 'Exchanges')
 create table tbl_master_Exchange (exh_cntId serial primary key, exh_name text, exh_shortName text, exh_website text, exh_description text,
     exh_country text, exh_tradingHours text, exh_settlementCycle text, exh_regulator text);
-create table tbl_master_address (add_id serial primary key, add_cntId int, add_entity text, add_addressType text, add_address1 text, add_address2 text,
-    add_address3 text, add_landMark text, add_country int, add_state int, add_city int, add_area text, add_district text, add_pin text,
+create table tbl_master_address (add_id serial primary key, add_cntId int, add_entity text, add_addressType text, add_address1 text, add_pin text,
+    add_address2 text, add_address3 text, add_landMark text, add_country int, add_state int, add_city int, add_area text, add_district text,
     add_contactPerson text, add_status text, add_remarks text);
 create table tbl_master_phonefax (phf_id serial primary key, phf_cntId int, phf_entity text, phf_type text, phf_phoneNumber text, phf_countryCode text,
     phf_areaCode text, phf_extension text, phf_faxNumber text, phf_contactPerson text, phf_designation text, phf_department text, phf_relationship text,

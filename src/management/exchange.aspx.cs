@@ -10,6 +10,7 @@ using DevExpress.Web.ASPxTabControl;
 using DevExpress.Web.Data;
 using DevExpress.Web;
 using System.Data.SqlTypes;
+using System.Web.UI;
 using DevExpress.Web.ASPxClasses;
 using DevExpress.Web.ASPxEditors;
 using DevExpress.Web.ASPxGridView.Export;

@@ -9,16 +9,16 @@
         <asp:Button ID="btnShowFilter" runat="server" Text="Filter" OnClick="btnSearch" />
         <input type="button" value="Show Filter" onclick="grid.PerformCallback('s')" />
         <input type="button" value="All Records" onclick="grid.PerformCallback('All')" />
-        <dxe:ASPxComboBox ID="cmbExport" runat="server" AutoPostBack="true" OnSelectedIndexChanged="cmbExport_SelectedIndexChanged">
+        <dx:ASPxComboBox ID="cmbExport" runat="server" AutoPostBack="true" OnSelectedIndexChanged="cmbExport_SelectedIndexChanged">
             <Items>
-                <dxe:ListEditItem Text="Export to" Value="0" />
-                <dxe:ListEditItem Text="PDF" Value="1" />
-                <dxe:ListEditItem Text="XLS" Value="2" />
-                <dxe:ListEditItem Text="RTF" Value="3" />
-                <dxe:ListEditItem Text="CSV" Value="4" />
+                <dx:ListEditItem Text="Export to" Value="0" />
+                <dx:ListEditItem Text="PDF" Value="1" />
+                <dx:ListEditItem Text="XLS" Value="2" />
+                <dx:ListEditItem Text="RTF" Value="3" />
+                <dx:ListEditItem Text="CSV" Value="4" />
             </Items>
-        </dxe:ASPxComboBox>
-        <dxwgv:ASPxGridViewExporter ID="exporter" runat="server" GridViewID="InvestmentGrid" />
+        </dx:ASPxComboBox>
+        <dx:ASPxGridViewExporter ID="exporter" runat="server" GridViewID="InvestmentGrid" />
         <asp:SqlDataSource ID="InvestmentDataSource" runat="server" ConnectionString="<%$ AppSettings:DBConnectionDefault %>"
             SelectCommand="select invt_id, invt_name, invt_principalAssetClass, invt_description from tbl_master_investment order by invt_name"
             InsertCommand="insert into tbl_master_investment (invt_name, invt_principalAssetClass, invt_description) values (@invt_name, @invt_principalAssetClass, @invt_description)"
@@ -26,24 +26,24 @@
             DeleteCommand="delete from tbl_master_investment where invt_id = @invt_id" />
         <asp:SqlDataSource ID="AssetClassDataSource" runat="server" ConnectionString="<%$ AppSettings:DBConnectionDefault %>"
             SelectCommand="select ac_id, ac_name from tbl_master_assetClass order by ac_name" />
-        <dxwgv:ASPxGridView ID="InvestmentGrid" runat="server" ClientInstanceName="grid" DataSourceID="InvestmentDataSource" KeyFieldName="invt_id"
+        <dx:ASPxGridView ID="InvestmentGrid" runat="server" ClientInstanceName="grid" DataSourceID="InvestmentDataSource" KeyFieldName="invt_id"
             OnCellEditorInitialize="InvestmentGrid_CellEditorInitialize" OnHtmlRowCreated="InvestmentGrid_HtmlRowCreated"
             OnHtmlEditFormCreated="InvestmentGrid_HtmlEditFormCreated" OnCustomCallback="InvestmentGrid_CustomCallback">
             <Columns>
-                <dxwgv:GridViewDataTextColumn FieldName="invt_name" Caption="Name" />
-                <dxwgv:GridViewDataComboBoxColumn FieldName="invt_principalAssetClass" Caption="Principal Asset Class"
+                <dx:GridViewDataTextColumn FieldName="invt_name" Caption="Name" />
+                <dx:GridViewDataComboBoxColumn FieldName="invt_principalAssetClass" Caption="Principal Asset Class"
                     PropertiesComboBox-DataSourceID="AssetClassDataSource" PropertiesComboBox-TextField="ac_name" PropertiesComboBox-ValueField="ac_id" />
-                <dxwgv:GridViewDataTextColumn FieldName="invt_description" Caption="Description" Visible="false" />
-                <dxwgv:GridViewCommandColumn />
+                <dx:GridViewDataTextColumn FieldName="invt_description" Caption="Description" Visible="false" />
+                <dx:GridViewCommandColumn />
             </Columns>
             <Templates>
                 <EditForm>
-                    <dxwgv:ASPxGridViewTemplateReplacement runat="server" ReplacementType="EditFormEditors" />
-                    <dxwgv:ASPxGridViewTemplateReplacement ID="UpdateButton" runat="server" ReplacementType="EditFormUpdateButton" />
-                    <dxwgv:ASPxGridViewTemplateReplacement ID="CancelButton" runat="server" ReplacementType="EditFormCancelButton" />
+                    <dx:ASPxGridViewTemplateReplacement runat="server" ReplacementType="EditFormEditors" />
+                    <dx:ASPxGridViewTemplateReplacement ID="UpdateButton" runat="server" ReplacementType="EditFormUpdateButton" />
+                    <dx:ASPxGridViewTemplateReplacement ID="CancelButton" runat="server" ReplacementType="EditFormCancelButton" />
                 </EditForm>
             </Templates>
-        </dxwgv:ASPxGridView>
+        </dx:ASPxGridView>
     </form>
 </body>
 </html>

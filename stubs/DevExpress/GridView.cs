@@ -106,6 +106,9 @@ namespace DevExpress.Web.ASPxGridView
     public class ComboBoxProperties
     {
         readonly ClientSideEvents events = new ClientSideEvents();
+        readonly ListEditItemCollection items = new ListEditItemCollection();
+        [PersistenceMode(PersistenceMode.InnerProperty)]
+        public ListEditItemCollection Items { get { return items; } }
         public string DataSourceID { get; set; }
         public string TextField { get; set; }
         public string ValueField { get; set; }
@@ -125,18 +128,20 @@ namespace DevExpress.Web.ASPxGridView
         {
             var c = new ASPxComboBox { DataSourceID = properties.DataSourceID, TextField = properties.TextField, ValueField = properties.ValueField, ClientInstanceName = properties.ClientInstanceName };
             c.ClientSideEvents.SelectedIndexChanged = properties.ClientSideEvents.SelectedIndexChanged;
+            c.Items.AddRange(properties.Items);
             return c;
         }
 
-        // A cell shows the text of its value's item where the column has a data source
+        // A cell shows the text of its value's item
         internal override string Display(Control grid, object value)
         {
-            if (properties.DataSourceID == null) return Convert.ToString(value);
             if (texts == null)
             {
                 texts = new Dictionary<string, string>();
-                foreach (object row in ASPxWebControl.SelectData(grid, properties.DataSourceID))
-                    texts[Convert.ToString(DataBinder.Eval(row, properties.ValueField))] = Convert.ToString(DataBinder.Eval(row, properties.TextField));
+                foreach (ListEditItem i in properties.Items) texts[Convert.ToString(i.Value)] = i.Text;
+                if (properties.DataSourceID != null)
+                    foreach (object row in ASPxWebControl.SelectData(grid, properties.DataSourceID))
+                        texts[Convert.ToString(DataBinder.Eval(row, properties.ValueField))] = Convert.ToString(DataBinder.Eval(row, properties.TextField));
             }
             string text;
             return texts.TryGetValue(Convert.ToString(value), out text) ? text : Convert.ToString(value);
@@ -244,7 +249,8 @@ namespace DevExpress.Web.ASPxGridView
             disabled.Clear();
             form = null;
             if (BeforePerformDataSelect != null) BeforePerformDataSelect(this, EventArgs.Empty);
-            DataTable table = DataSourceID != null ? ((DataView)SelectData(this, DataSourceID)).Table : (DataTable)DataSource;
+            DataView selected = DataSourceID != null ? (DataView)SelectData(this, DataSourceID) : null;
+            DataTable table = selected != null ? selected.Table : (DataTable)DataSource;
             view = new DataView(table ?? new DataTable()) { RowFilter = filter };
             List<GridViewColumn> visible = columns.Where(c => c.Visible).ToList();
             foreach (var c in columns.OfType<GridViewDataComboBoxColumn>()) c.texts = null;
