@@ -50,7 +50,7 @@ public partial class management_FXCMRatePopup : System.Web.UI.Page
 
     }
 
-    protected void Page_preinit(object sender, EventArgs e)
+    protected void Page_PreInit(object sender, EventArgs e)
     {
         string[] CSRFData = new string[] { "null" };
         Gm.PageInitializer(GenericMethod.WhichCall.FormsLoad, CSRFData);
