@@ -87,7 +87,7 @@ namespace DevExpress.Web.ASPxEditors
     {
         readonly ListEditItemCollection items = new ListEditItemCollection();
         object value;
-        string lastParameter;
+        string kept;
 
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public ListEditItemCollection Items { get { return items; } }
@@ -118,11 +118,15 @@ namespace DevExpress.Web.ASPxEditors
             if (DataBound != null) DataBound(this, EventArgs.Empty);
         }
 
-        // The items that the last callback filled are filled again, as the client keeps them
+        // The items that a callback filled come back with the post, as the client keeps them
         public override bool LoadPostData(string key, NameValueCollection post)
         {
-            lastParameter = post[key + "$P"];
-            if (!string.IsNullOrEmpty(lastParameter) && Callback != null) Callback(this, new CallbackEventArgsBase(lastParameter));
+            kept = post[key + "$P"];
+            if (!string.IsNullOrEmpty(kept))
+            {
+                items.Clear();
+                foreach (string line in kept.Split('\n')) items.Add(line.Substring(line.IndexOf('\t') + 1), line.Substring(0, line.IndexOf('\t')));
+            }
             return base.LoadPostData(key, post);
         }
 
@@ -130,8 +134,8 @@ namespace DevExpress.Web.ASPxEditors
 
         protected override void OnCallback(string parameter)
         {
-            lastParameter = parameter;
             if (Callback != null) Callback(this, new CallbackEventArgsBase(parameter));
+            kept = string.Join("\n", items.ConvertAll(i => i.Value + "\t" + i.Text).ToArray());
         }
 
         protected override void OnCommand(string arg)
@@ -146,7 +150,7 @@ namespace DevExpress.Web.ASPxEditors
             ListEditItem selected = SelectedItem;
             foreach (ListEditItem i in items)
                 w.Write("<option value=\"" + HttpUtility.HtmlAttributeEncode(Convert.ToString(i.Value)) + "\"" + (i == selected ? " selected='selected'" : "") + ">" + HttpUtility.HtmlEncode(i.Text) + "</option>");
-            w.Write("</select><input type='hidden' name='" + UniqueID + "$P' value=\"" + HttpUtility.HtmlAttributeEncode(lastParameter) + "\"/>");
+            w.Write("</select><input type='hidden' name='" + UniqueID + "$P' value=\"" + HttpUtility.HtmlAttributeEncode(kept) + "\"/>");
             RenderClientObject(w, ",GetValue:function(){return document.getElementById('" + ClientID + "').value}");
         }
     }
