@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 root=$PWD
-mkdir -p src/bin run/tmp
+mkdir -p src/bin run
 mcs -nologo -target:library -out:src/bin/DevExpress.Web.dll -r:System.Web -r:System.Data -r:System.Core stubs/DevExpress/*.cs
 mcs -nologo -target:library -out:src/bin/SignIn.dll -r:System.Web stubs/SignIn.cs
 dotnet build -nologo -v q -c Release -o stubs/SqlServer/bin/out stubs/SqlServer/SqlServer.csproj > run/build.log || { cat run/build.log; exit 1; }

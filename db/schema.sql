@@ -1,5 +1,4 @@
--- The back office's database in PostgreSQL's dialect: tables, the stored procedures as functions of the
--- same names, and the master rows that the pages need to start.
+-- The back office's database (PostgreSQL): tables, stored procedures as functions, master rows.
 
 -- Page access of each user: All, Add, Modify, Edit, Delete, DelAdd, or View (viewing only)
 create table tbl_trans_PageAccess (pa_userId text, pa_page text, pa_access text);
@@ -27,7 +26,7 @@ begin
     return next;
 end $$;
 
--- Exchanges with their addresses, phone numbers and e-mails (the child rows' entity is 'Exchanges')
+-- Exchanges with their addresses, phones and e-mails
 create table tbl_master_Exchange (exh_cntId serial primary key, exh_name text, exh_shortName text, exh_website text, exh_description text,
     exh_country text, exh_tradingHours text, exh_settlementCycle text, exh_regulator text);
 create table tbl_master_address (add_id serial primary key, add_cntId int, add_entity text, add_addressType text, add_address1 text, add_pin text,
@@ -59,7 +58,7 @@ insert into tbl_master_segment values (5, 'NSDL');
 insert into tbl_master_companyExchange values ('EXS0000001', 'COR0000001', null, null, 'NSDL', 'IN300001');
 insert into tbl_trans_Lastsegment values ('1', 5, 'COR0000001');
 
--- The DP's working days, the month's ISIN prices, the ISIN and client lists, the transactions, the charges and the bills
+-- Working days, ISIN prices, ISIN and client lists, transactions, charges, bills
 create table tbl_master_DpCalendar (cal_dp text, cal_dpId text, cal_date date);
 create table tbl_trans_DpPrice (dpp_dp text, dpp_isin text, dpp_date date, dpp_price numeric);
 create table tbl_master_isin (isin_code text primary key, isin_name text);
@@ -79,7 +78,7 @@ create function Cdsl_DpPrice_WorkingDays_in_Month(currentDate date, dp text) ret
     select distinct dpp_date from tbl_trans_DpPrice
     where dpp_dp = dp and date_trunc('month', dpp_date) = date_trunc('month', currentDate) order by dpp_date $$;
 
--- 1 with the dates already billed, 111 or 222 with what the lists lack, 3 nothing to bill, else 2 with one bill per client account
+-- 1 dates already billed, 111/222 what the lists lack, 3 nothing to bill, else 2: a bill per client account
 create function sp_NsdlBill(startDate date, endDate date, BillDate date, companyId text, DpId text, "user" text,
     DPChargeMembers_SegmentID text, param text, DueDate date) returns table (status int, info text) language plpgsql as $$
 begin
@@ -129,7 +128,7 @@ create function sp_Show_Individual_DematCustomer(transaction_id int) returns tab
     join tbl_master_contact c on c.cnt_internalId = d.dpd_cntId
     where t.dt_id = transaction_id order by c.cnt_firstName $$;
 
--- internalid_newqty: "internalid,qty~internalid,qty~"; the first client keeps the transaction, each other one gets a copy
+-- internalid_newqty "id,qty~id,qty~": the first client keeps the transaction, each other gets a copy
 create function sp_Update_DematCustomer(userid text, transaction_id int, internalid_newqty text) returns table (affected int) language plpgsql as $$
 declare
     pair text;

@@ -15,9 +15,7 @@ public class SignIn : IHttpHandler, IRequiresSessionState
         HttpRequest q = context.Request;
         if (q["userid"] == null)
         {
-            string form = "<form method='get'>";
-            foreach (string f in Fields) form += f + " <input name='" + f + "'/><br/>";
-            context.Response.Write(form + "<input type='hidden' name='ReturnUrl' value=\"" + HttpUtility.HtmlAttributeEncode(q["ReturnUrl"]) + "\"/><input type='submit' value='Sign in'/></form>");
+            context.Response.Write("Sign in with /signin.axd?userid=&amp;LastFinYear=&amp;FinYearEnd=&amp;userlastsegment=&amp;ReturnUrl=");
             return;
         }
         foreach (string f in Fields) context.Session[f] = q[f];

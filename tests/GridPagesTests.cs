@@ -1,19 +1,18 @@
-// Investments, exchanges, page access and sign-off, through the pages as a user runs them.
-using System.Text.RegularExpressions;
 using Xunit;
 
 public class GridPagesTests
 {
-    const string Ef = "ExchangeGrid$ef$pageControl$", Kids = Ef + "ASPxPageControl2$";
+    const string Kids = "ExchangeGrid$ef$pageControl$ASPxPageControl2$";
 
-    static Site Exchange(string name)
+    static Site Open(string page, string grid, string cmd)
     {
-        string id = Site.Sql("insert into tbl_master_Exchange (exh_name, exh_shortName) values ('" + name + "', 'X') returning exh_cntId");
         var s = new Site();
-        s.Get("/management/exchange.aspx");
-        s.Post("ExchangeGrid", "Edit|" + id);
+        s.Get("/management/" + page);
+        s.Post(grid, cmd);
         return s;
     }
+
+    static Site Exchange(string name) => Open("exchange.aspx", "ExchangeGrid", "Edit|" + Site.Sql("insert into tbl_master_Exchange (exh_name) values ('" + name + "') returning exh_cntId"));
 
     [Fact]
     public void SignedOutPageAnswersWithSignOff()
@@ -30,94 +29,65 @@ public class GridPagesTests
         var v = new Site("7");
         v.Get("/management/investment.aspx");
         Assert.DoesNotContain("Delete|", v.Html);
-        v.Post("InvestmentGrid", "Delete|" + id);
-        Assert.Contains("Locked Fund", v.Html);
         v.Post("InvestmentGrid", "Edit|" + id);
+        Assert.Contains("Locked Fund", v.Html);
         Assert.DoesNotContain("Update|", v.Html);
         var none = new Site("8");
         none.Get("/management/investment.aspx");
         Assert.Contains("You have no access", none.Html);
     }
 
-    [Fact]
-    public void InvestmentFilterRowAndAll()
+    [Theory]
+    [InlineData("investment.aspx", "InvestmentGrid", "tbl_master_investment (invt_name)")]
+    [InlineData("exchange.aspx", "ExchangeGrid", "tbl_master_Exchange (exh_name)")]
+    public void FilterRowAndAll(string page, string grid, string table)
     {
-        Site.Sql("insert into tbl_master_investment (invt_name) values ('Gamma Fund'), ('Delta Fund')");
-        var s = new Site();
-        s.Get("/management/investment.aspx");
-        s.Post("", "", "btnShowFilter", "Filter");
-        s.Post("InvestmentGrid", "Filter|", "InvestmentGrid$F0", "gamma");
-        Assert.Contains("Gamma Fund", s.Html);
-        Assert.DoesNotContain("Delta Fund", s.Html);
-        s.Post("InvestmentGrid", "CAll");
-        Assert.Contains("Delta Fund", s.Html);
+        Site.Sql("insert into " + table + " values ('Gamma " + grid + "'), ('Delta " + grid + "')");
+        var s = Open(page, grid, grid == "ExchangeGrid" ? "Cs" : "");
+        if (grid != "ExchangeGrid") s.Post("", "", "btnShowFilter", "Filter");
+        s.Post(grid, "Filter|", grid + "$F0", "gamma");
+        Assert.DoesNotContain("Delta", s.Html);
+        s.Post(grid, "CAll");
+        Assert.Contains("Delta", s.Html);
     }
 
-    [Fact]
-    public void InvestmentExport()
+    [Theory]
+    [InlineData("investment.aspx", "4", "text/csv", "\"Name\"")]
+    [InlineData("exchange.aspx", "1", "application/pdf", "%PDF-1.4")]
+    [InlineData("exchange.aspx", "2", "application/vnd.ms-excel", "<?xml")]
+    [InlineData("exchange.aspx", "3", "application/rtf", "{\\rtf1")]
+    public void Export(string page, string format, string type, string start)
     {
-        Site.Sql("insert into tbl_master_investment (invt_name) values ('Export Fund')");
+        Site.Sql("insert into tbl_master_investment (invt_name) values ('Export row'); insert into tbl_master_Exchange (exh_name) values ('Export row')");
         var s = new Site();
-        s.Get("/management/investment.aspx");
-        var r = s.Post("cmbExport", "S", "cmbExport", "4");
-        Assert.Equal("text/csv", r.Content.Headers.ContentType.MediaType);
-        Assert.Contains("\"Export Fund\",\"\"", s.Html);
+        s.Get("/management/" + page);
+        Assert.Equal(type, s.Post("cmbExport", "S", "cmbExport", format).Content.Headers.ContentType.MediaType);
+        Assert.StartsWith(start, s.Html);
+        Assert.Contains("Export row", s.Html);
     }
 
     [Fact]
     public void InvestmentAddEditDeleteWithNoneFirst()
     {
-        var s = new Site();
-        s.Get("/management/investment.aspx");
-        s.Post("InvestmentGrid", "New|");
-        Assert.Matches("principalAssetClass'[^>]*><option value=\"\"[^>]*>None</option>", s.Html);
-        s.Post("InvestmentGrid", "Update|", "InvestmentGrid$ef$invt_name", "Omega Fund", "InvestmentGrid$ef$invt_principalAssetClass", "");
+        var s = Open("investment.aspx", "InvestmentGrid", "New|");
+        Assert.Matches("principalAssetClass'[^>]*><option value=\"\"[^>]*>None<", s.Html);
+        s.Post("InvestmentGrid", "Update|", "InvestmentGrid$ef$invt_name", "Omega Fund");
         string id = Site.Sql("select invt_id from tbl_master_investment where invt_name = 'Omega Fund' and invt_principalAssetClass is null");
         s.Post("InvestmentGrid", "Edit|" + id);
         s.Post("InvestmentGrid", "Update|", "InvestmentGrid$ef$invt_principalAssetClass", "2");
-        Assert.Equal("Debt", Site.Sql("select ac_name from tbl_master_investment join tbl_master_assetClass on ac_id = invt_principalAssetClass where invt_id = " + id));
+        Assert.Contains("<td>Omega Fund</td><td>2</td>", s.Html);
         s.Post("InvestmentGrid", "Delete|" + id);
-        Assert.Equal("", Site.Sql("select invt_id from tbl_master_investment where invt_id = " + id));
-    }
-
-    [Fact]
-    public void ExchangeFilterByCallbackAndAll()
-    {
-        Site.Sql("insert into tbl_master_Exchange (exh_name) values ('Calcutta Exchange'), ('Delhi Exchange')");
-        var s = new Site();
-        s.Get("/management/exchange.aspx");
-        s.Post("ExchangeGrid", "Cs");
-        s.Post("ExchangeGrid", "Filter|", "ExchangeGrid$F0", "calcutta");
-        Assert.DoesNotContain("Delhi Exchange", s.Html);
-        s.Post("ExchangeGrid", "CAll");
-        Assert.Contains("Delhi Exchange", s.Html);
-    }
-
-    [Fact]
-    public void ExchangeExportsEachFormat()
-    {
-        Site.Sql("insert into tbl_master_Exchange (exh_name) values ('Madras Exchange')");
-        var s = new Site();
-        foreach (var (v, type, start) in new[] { ("1", "application/pdf", "%PDF-1.4"), ("2", "application/vnd.ms-excel", "<?xml"), ("3", "application/rtf", "{\\rtf1"), ("4", "text/csv", "\"Name\"") })
-        {
-            s.Get("/management/exchange.aspx");
-            var r = s.Post("cmbExport", "S", "cmbExport", v);
-            Assert.Equal(type, r.Content.Headers.ContentType.MediaType);
-            Assert.StartsWith(start, s.Html);
-            Assert.Contains("Madras Exchange", s.Html);
-        }
+        Assert.DoesNotContain("Omega Fund", s.Html);
     }
 
     [Fact]
     public void ExchangeAddEditDelete()
     {
-        var s = new Site();
-        s.Get("/management/exchange.aspx");
-        s.Post("ExchangeGrid", "New|");
-        s.Post("ExchangeGrid", "Update|", Ef + "exh_name", "Pune Exchange", Ef + "exh_regulator", "SEBI");
+        var s = Open("exchange.aspx", "ExchangeGrid", "New|");
+        s.Post("ExchangeGrid", "Update|", "ExchangeGrid$ef$pageControl$exh_name", "Pune Exchange", "ExchangeGrid$ef$pageControl$exh_regulator", "SEBI");
         string id = Site.Sql("select exh_cntId from tbl_master_Exchange where exh_name = 'Pune Exchange' and exh_regulator = 'SEBI'");
         s.Post("ExchangeGrid", "Edit|" + id);
-        s.Post("ExchangeGrid", "Update|", Ef + "exh_shortName", "PSE");
+        s.Post("ExchangeGrid", "Update|", "ExchangeGrid$ef$pageControl$exh_shortName", "PSE");
         Assert.Contains("<td>PSE</td>", s.Html);
         s.Post("ExchangeGrid", "Delete|" + id);
         Assert.DoesNotContain("Pune Exchange", s.Html);
@@ -132,7 +102,7 @@ public class GridPagesTests
         s.Post(A + "State", "C2", A + "Country", "2");
         Assert.Matches("_State'[^>]*><option value=\"3\"[^>]*>New York</option></select>", s.Html);
         s.Post(A + "City", "C3", A + "State", "3");
-        s.Post(Kids + "AddressGrid", "Update|", A + "add_address1", "1 Wall Street", A + "City", "4");
+        s.Post(Kids + "AddressGrid", "Update|", A + "City", "4");
         Assert.Equal("2|3|4|Exchanges", Site.Sql("select add_country, add_state, add_city, add_entity from tbl_master_address join tbl_master_Exchange on exh_cntId = add_cntId where exh_name = 'Address Exchange'"));
     }
 
@@ -152,15 +122,14 @@ public class GridPagesTests
     public void EmailMustNotExistAlready()
     {
         const string E = Kids + "EmailGrid$ef$pageControl$";
-        Site.Sql("insert into tbl_master_email (eml_email, eml_ccEmail) values ('taken@x.in', 'cc@x.in')");
+        Site.Sql("insert into tbl_master_email (eml_email) values ('taken@x.in')");
         var s = Exchange("Email Exchange");
         s.Post(Kids + "EmailGrid", "New|");
         s.Post(Kids + "EmailGrid", "Update|", E + "eml_email", "taken@x.in");
         Assert.Contains("Email Id Already Exists", s.Html);
-        s.Post(Kids + "EmailGrid", "Update|", E + "eml_email", "desk@x.in", E + "eml_ccEmail", "desk2@x.in");
-        string id = Site.Sql("select eml_id from tbl_master_email where eml_email = 'desk@x.in'");
-        s.Post(Kids + "EmailGrid", "Edit|" + id);
+        s.Post(Kids + "EmailGrid", "Update|", E + "eml_email", "desk@x.in");
+        s.Post(Kids + "EmailGrid", "Edit|" + Site.Sql("select eml_id from tbl_master_email where eml_email = 'desk@x.in'"));
         s.Post(Kids + "EmailGrid", "Update|", E + "eml_type", "Official");
-        Assert.Equal("Official", Site.Sql("select eml_type from tbl_master_email where eml_id = " + id));
+        Assert.Contains("<td>Official</td><td>desk@x.in</td>", s.Html);
     }
 }

@@ -16,11 +16,7 @@ public class Site
         if (user != null) Get("/signin.axd?userid=" + user + "&LastFinYear=2026-2027&FinYearEnd=3/31/2027&userlastsegment=5");
     }
 
-    public HttpResponseMessage Get(string path)
-    {
-        url = path;
-        return Keep(http.GetAsync(path).Result);
-    }
+    public HttpResponseMessage Get(string path) => Keep(http.GetAsync(url = path).Result);
 
     HttpResponseMessage Keep(HttpResponseMessage r)
     {
@@ -31,28 +27,13 @@ public class Site
     // The page's inputs and selected options, the event target and argument, then the given name/value pairs
     public HttpResponseMessage Post(string target, string arg, params string[] values)
     {
-        var form = new Dictionary<string, string>();
-        foreach (Match m in Regex.Matches(Html, "<input([^>]*)>"))
-        {
-            string a = m.Groups[1].Value, name = Attr(a, "name"), type = Attr(a, "type");
-            if (name != null && type != "submit" && type != "checkbox") form[name] = WebUtility.HtmlDecode(Attr(a, "value") ?? "");
-        }
-        foreach (Match m in Regex.Matches(Html, "<select[^>]*name='([^']*)'[^>]*>(.*?)</select>", RegexOptions.Singleline))
-        {
-            Match o = Regex.Match(m.Groups[2].Value, "<option value=\"([^\"]*)\" selected");
-            if (!o.Success) o = Regex.Match(m.Groups[2].Value, "<option value=\"([^\"]*)\"");
-            form[m.Groups[1].Value] = WebUtility.HtmlDecode(o.Groups[1].Value);
-        }
-        form["__EVENTTARGET"] = target;
-        form["__EVENTARGUMENT"] = arg;
+        var form = new Dictionary<string, string> { ["__EVENTTARGET"] = target, ["__EVENTARGUMENT"] = arg };
+        foreach (Match m in Regex.Matches(Html, "<input[^>]* name=['\"]([^'\"]*)['\"][^>]*>"))
+            if (!Regex.IsMatch(m.Value, "type=\"(submit|checkbox)\"")) form.TryAdd(m.Groups[1].Value, WebUtility.HtmlDecode(Regex.Match(m.Value, " value=['\"]([^'\"]*)").Groups[1].Value));
+        foreach (Match m in Regex.Matches(Html, "<select[^>]*name='([^']*)'[^>]*>(<option value=\"([^\"]*)\")?(.*?</select>)", RegexOptions.Singleline))
+            form[m.Groups[1].Value] = Regex.Match(m.Groups[4].Value, "\"([^\"]*)\" selected") is { Success: true } s ? s.Groups[1].Value : m.Groups[3].Value;
         for (int i = 0; i < values.Length; i += 2) form[values[i]] = values[i + 1];
         return Keep(http.PostAsync(url, new FormUrlEncodedContent(form)).Result);
-    }
-
-    static string Attr(string a, string name)
-    {
-        Match m = Regex.Match(a, " " + name + "=['\"]([^'\"]*)['\"]");
-        return m.Success ? m.Groups[1].Value : null;
     }
 
     public static string Sql(string sql)

@@ -66,10 +66,7 @@ public class DBEngine
     #endregion
 
     #region Page Access
-    /// <summary>
-    /// Keeps the signed-in user's access to the page in Session["PageAccess"]; a user without access is not shown the page.
-    /// With no one signed in the page goes on to its own SignOff() script, granting nothing.
-    /// </summary>
+    /// <summary>Session["PageAccess"]: the user's access to the page; without any the page is refused. Signed out, nothing is granted and the page's SignOff() runs.</summary>
     public void Call_CheckPageaccessebility(string url)
     {
         HttpContext context = HttpContext.Current;

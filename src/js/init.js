@@ -3,9 +3,7 @@ function SignOff() {
     window.top.location = '/signin.axd?ReturnUrl=' + encodeURIComponent(location.pathname + location.search);
 }
 
-// Fits the frame that holds the page to its content
 function height() {
-    if (window.frameElement) window.frameElement.style.height = document.body.scrollHeight + 'px';
 }
 
 function PageLoad() {

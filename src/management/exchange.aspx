@@ -63,14 +63,14 @@ OnHtmlRowCreated="ExchangeGrid_HtmlRowCreated" OnCustomCallback="ExchangeGrid_Cu
 </Columns>
 <Templates><EditForm>
 <dx:ASPxPageControl ID="pageControl" runat="server">
-<dx:TabPage runat="server" Text="General">
+<dx:TabPage runat="server">
 <dx:ASPxGridViewTemplateReplacement runat="server" ReplacementType="EditFormEditors" />
 <dx:ASPxGridViewTemplateReplacement ID="UpdateButton" runat="server" ReplacementType="EditFormUpdateButton" />
 <dx:ASPxGridViewTemplateReplacement ID="CancelButton" runat="server" ReplacementType="EditFormCancelButton" />
 </dx:TabPage>
-<dx:TabPage runat="server" Text="Contacts">
+<dx:TabPage runat="server">
 <dx:ASPxPageControl ID="ASPxPageControl2" runat="server">
-<dx:TabPage runat="server" Text="Addresses">
+<dx:TabPage runat="server">
 <dx:ASPxGridView ID="AddressGrid" runat="server" DataSourceID="AddressSource" KeyFieldName="add_id"
 OnBeforePerformDataSelect="AddressGrid_BeforePerformDataSelect" OnCellEditorInitialize="AddressGrid_CellEditorInitialize"
 OnHtmlRowCreated="AddressGrid_HtmlRowCreated" OnHtmlEditFormCreated="AddressGrid_HtmlEditFormCreated">
@@ -100,14 +100,12 @@ PropertiesComboBox-ClientSideEvents-SelectedIndexChanged="function(s,e){cCity.Pe
 </EditForm></Templates>
 </dx:ASPxGridView>
 </dx:TabPage>
-<dx:TabPage runat="server" Text="Phone Numbers">
+<dx:TabPage runat="server">
 <dx:ASPxGridView ID="PhoneGrid" runat="server" DataSourceID="PhoneSource" KeyFieldName="phf_id"
 OnBeforePerformDataSelect="AddressGrid_BeforePerformDataSelect" OnHtmlRowCreated="PhoneFaxGrid_HtmlRowCreated"
 OnHtmlEditFormCreated="PhoneFaxGrid_HtmlEditFormCreated" OnRowValidating="PhoneGrid_RowValidating">
 <Columns>
-<dx:GridViewDataComboBoxColumn FieldName="phf_type" Caption="Type">
-<PropertiesComboBox><Items><dx:ListEditItem Text="Residence" Value="Residence" /><dx:ListEditItem Text="Office" Value="Office" /><dx:ListEditItem Text="Mobile" Value="Mobile" /><dx:ListEditItem Text="Fax" Value="Fax" /></Items></PropertiesComboBox>
-</dx:GridViewDataComboBoxColumn>
+<dx:GridViewDataTextColumn FieldName="phf_type" Caption="Type (Residence, Office, Mobile, Fax)" />
 <dx:GridViewDataTextColumn FieldName="phf_phoneNumber" Caption="Number" />
 <dx:GridViewDataTextColumn FieldName="phf_countryCode" Visible="false" />
 <dx:GridViewDataTextColumn FieldName="phf_areaCode" Visible="false" />
@@ -132,7 +130,7 @@ OnHtmlEditFormCreated="PhoneFaxGrid_HtmlEditFormCreated" OnRowValidating="PhoneG
 </EditForm></Templates>
 </dx:ASPxGridView>
 </dx:TabPage>
-<dx:TabPage runat="server" Text="E-mails">
+<dx:TabPage runat="server">
 <dx:ASPxGridView ID="EmailGrid" runat="server" DataSourceID="EmailSource" KeyFieldName="eml_id"
 OnBeforePerformDataSelect="AddressGrid_BeforePerformDataSelect" OnHtmlRowCreated="EmailGrid_HtmlRowCreated"
 OnHtmlEditFormCreated="EmailGrid_HtmlEditFormCreated" OnRowValidating="EmailGrid_RowValidating">
@@ -155,7 +153,7 @@ OnHtmlEditFormCreated="EmailGrid_HtmlEditFormCreated" OnRowValidating="EmailGrid
 </Columns>
 <Templates><EditForm>
 <dx:ASPxPageControl ID="pageControl" runat="server">
-<dx:TabPage runat="server" Text="E-mail">
+<dx:TabPage runat="server">
 <dx:ASPxGridViewTemplateReplacement runat="server" ReplacementType="EditFormEditors" />
 <dx:ASPxGridViewTemplateReplacement ID="UpdateButton" runat="server" ReplacementType="EditFormUpdateButton" />
 <dx:ASPxGridViewTemplateReplacement ID="CancelButton" runat="server" ReplacementType="EditFormCancelButton" />

@@ -146,7 +146,7 @@ namespace DevExpress.Web.ASPxEditors
         protected override void Render(HtmlTextWriter w)
         {
             string change = AutoPostBack ? PostBack("S") : ClientSideEvents.SelectedIndexChanged != null ? "(" + ClientSideEvents.SelectedIndexChanged + ")(" + ClientName + ",{})" : "";
-            w.Write("<select id='" + ClientID + "' name='" + UniqueID + "'" + (ClientEnabled ? "" : " disabled='disabled'") + " onchange=\"" + HttpUtility.HtmlAttributeEncode(change) + "\">");
+            w.Write("<select id='" + ClientID + "' name='" + UniqueID + "' onchange=\"" + HttpUtility.HtmlAttributeEncode(change) + "\">");
             ListEditItem selected = SelectedItem;
             foreach (ListEditItem i in items)
                 w.Write("<option value=\"" + HttpUtility.HtmlAttributeEncode(Convert.ToString(i.Value)) + "\"" + (i == selected ? " selected='selected'" : "") + ">" + HttpUtility.HtmlEncode(i.Text) + "</option>");
@@ -167,13 +167,5 @@ namespace DevExpress.Web.ASPxTabControl
     [ParseChildren(false), PersistChildren(true)]
     public class TabPage : WebControl
     {
-        public string Text { get; set; }
-
-        protected override void Render(HtmlTextWriter w)
-        {
-            w.Write("<fieldset><legend>" + HttpUtility.HtmlEncode(Text) + "</legend>");
-            RenderChildren(w);
-            w.Write("</fieldset>");
-        }
     }
 }

@@ -93,22 +93,13 @@ namespace DevExpress.Web.ASPxGridView
         [PersistenceMode(PersistenceMode.InnerProperty), TemplateContainer(typeof(GridViewDataItemTemplateContainer))]
         public ITemplate DataItemTemplate { get; set; }
         internal virtual ASPxEditBase CreateEditor() { return new ASPxTextBox(); }
-        internal virtual string Display(Control grid, object value) { return Convert.ToString(value); }
     }
 
     public class GridViewDataTextColumn : GridViewDataColumn { }
 
-    public class GridViewDataDateColumn : GridViewDataColumn
-    {
-        internal override ASPxEditBase CreateEditor() { return new ASPxDateEdit(); }
-    }
-
     public class ComboBoxProperties
     {
         readonly ClientSideEvents events = new ClientSideEvents();
-        readonly ListEditItemCollection items = new ListEditItemCollection();
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public ListEditItemCollection Items { get { return items; } }
         public string DataSourceID { get; set; }
         public string TextField { get; set; }
         public string ValueField { get; set; }
@@ -119,7 +110,6 @@ namespace DevExpress.Web.ASPxGridView
     public class GridViewDataComboBoxColumn : GridViewDataColumn
     {
         readonly ComboBoxProperties properties = new ComboBoxProperties();
-        internal Dictionary<string, string> texts;
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
         public ComboBoxProperties PropertiesComboBox { get { return properties; } }
@@ -128,23 +118,7 @@ namespace DevExpress.Web.ASPxGridView
         {
             var c = new ASPxComboBox { DataSourceID = properties.DataSourceID, TextField = properties.TextField, ValueField = properties.ValueField, ClientInstanceName = properties.ClientInstanceName };
             c.ClientSideEvents.SelectedIndexChanged = properties.ClientSideEvents.SelectedIndexChanged;
-            c.Items.AddRange(properties.Items);
             return c;
-        }
-
-        // A cell shows the text of its value's item
-        internal override string Display(Control grid, object value)
-        {
-            if (texts == null)
-            {
-                texts = new Dictionary<string, string>();
-                foreach (ListEditItem i in properties.Items) texts[Convert.ToString(i.Value)] = i.Text;
-                if (properties.DataSourceID != null)
-                    foreach (object row in ASPxWebControl.SelectData(grid, properties.DataSourceID))
-                        texts[Convert.ToString(DataBinder.Eval(row, properties.ValueField))] = Convert.ToString(DataBinder.Eval(row, properties.TextField));
-            }
-            string text;
-            return texts.TryGetValue(Convert.ToString(value), out text) ? text : Convert.ToString(value);
         }
     }
 
@@ -185,7 +159,6 @@ namespace DevExpress.Web.ASPxGridView
         readonly GridViewTemplates templates = new GridViewTemplates();
         readonly GridViewSettings settings = new GridViewSettings();
         readonly Dictionary<string, ASPxEditBase> editors = new Dictionary<string, ASPxEditBase>();
-        readonly HashSet<string> disabled = new HashSet<string>();
         string filter = "", editKey;
         bool isNew, dirty;
         DataView view;
@@ -246,14 +219,12 @@ namespace DevExpress.Web.ASPxGridView
             dirty = false;
             Controls.Clear();
             editors.Clear();
-            disabled.Clear();
             form = null;
             if (BeforePerformDataSelect != null) BeforePerformDataSelect(this, EventArgs.Empty);
             DataView selected = DataSourceID != null ? (DataView)SelectData(this, DataSourceID) : null;
             DataTable table = selected != null ? selected.Table : (DataTable)DataSource;
             view = new DataView(table ?? new DataTable()) { RowFilter = filter };
             List<GridViewColumn> visible = columns.Where(c => c.Visible).ToList();
-            foreach (var c in columns.OfType<GridViewDataComboBoxColumn>()) c.texts = null;
             if (isNew) AddForm(null, visible.Count);
             for (int n = 0; n < view.Count; n++)
             {
@@ -273,14 +244,12 @@ namespace DevExpress.Web.ASPxGridView
                         data.DataItemTemplate.InstantiateIn(item);
                         cell.Controls.Add(item);
                     }
-                    else cell.Text = HttpUtility.HtmlEncode(data.Display(this, r[data.FieldName]));
+                    else cell.Text = HttpUtility.HtmlEncode(Convert.ToString(r[data.FieldName]));
                     tr.Cells.Add(cell);
                 }
                 Controls.Add(tr);
                 tr.DataBind();
                 if (HtmlRowCreated != null) HtmlRowCreated(this, new ASPxGridViewTableRowEventArgs(tr));
-                foreach (var link in tr.Cells.OfType<GridViewTableCommandCell>().SelectMany(c => c.Controls.OfType<Control>()).Select(b => (InternalHyperLink)b.Controls[0]))
-                    if (!link.Enabled) disabled.Add(link.Text + "|" + key);
                 if (key == editKey) AddForm(r, visible.Count);
             }
         }
@@ -334,22 +303,16 @@ namespace DevExpress.Web.ASPxGridView
             return form == null ? null : form.FindControl(id);
         }
 
-        public object GetRowValues(int visibleIndex, params string[] fieldNames)
+        public object GetRowValues(int visibleIndex, string[] fieldNames)
         {
-            return visibleIndex < view.Count ? Values(view[visibleIndex], fieldNames) : null;
+            return visibleIndex < view.Count ? view[visibleIndex][fieldNames[0]] : null;
         }
 
-        public object GetRowValuesByKeyValue(object keyValue, params string[] fieldNames)
+        public object GetRowValuesByKeyValue(object keyValue, string[] fieldNames)
         {
             foreach (DataRowView r in view)
-                if (Convert.ToString(r[KeyFieldName]) == Convert.ToString(keyValue)) return Values(r, fieldNames);
+                if (Convert.ToString(r[KeyFieldName]) == Convert.ToString(keyValue)) return r[fieldNames[0]];
             return null;
-        }
-
-        static object Values(DataRowView r, string[] fieldNames)
-        {
-            object[] v = fieldNames.Select(f => r[f]).ToArray();
-            return v.Length == 1 ? v[0] : v;
         }
 
         // The key of the row whose edit form holds this grid
@@ -371,7 +334,6 @@ namespace DevExpress.Web.ASPxGridView
 
         protected override void OnCommand(string arg)
         {
-            if (disabled.Contains(arg)) return;
             string[] p = arg.Split(new[] { '|' }, 2);
             DataSourceView source = DataSourceID != null ? FindDataSource(this, DataSourceID).GetView("") : null;
             DataSourceViewOperationCallback done = delegate(int affected, Exception ex) { return ex == null; };
@@ -452,7 +414,7 @@ namespace DevExpress.Web.ASPxGridView.Export
             var grid = (ASPxGridView)NamingContainer.FindControl(GridViewID);
             var cols = grid.ExportColumns;
             var lines = new List<string[]> { cols.Select(c => c.Caption ?? c.FieldName).ToArray() };
-            foreach (DataRowView r in grid.Rows) lines.Add(cols.Select(c => c.Display(grid, r[c.FieldName])).ToArray());
+            foreach (DataRowView r in grid.Rows) lines.Add(cols.Select(c => Convert.ToString(r[c.FieldName])).ToArray());
             return lines;
         }
 
@@ -491,34 +453,27 @@ namespace DevExpress.Web.ASPxGridView.Export
             Send("application/rtf", "rtf", s.Append("}").ToString());
         }
 
+        // One page as tall as the rows need
         public void WritePdfToResponse()
         {
             List<string[]> lines = Lines();
-            int pages = (lines.Count + 49) / 50;
-            var objects = new List<string> { "<< /Type /Catalog /Pages 2 0 R >>", "", "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>" };
-            var kids = new List<string>();
-            for (int p = 0; p < pages; p++)
-            {
-                var text = new StringBuilder("BT /F1 9 Tf 40 800 Td 12 TL\n");
-                foreach (string[] l in lines.Skip(p * 50).Take(50))
-                    text.Append("(" + new string(string.Join("   |   ", l).Select(ch => ch > 126 ? '?' : ch).ToArray()).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ") Tj T*\n");
-                text.Append("ET");
-                kids.Add((objects.Count + 1) + " 0 R");
-                objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 3 0 R >> >> /Contents " + (objects.Count + 2) + " 0 R >>");
-                objects.Add("<< /Length " + text.Length + " >>\nstream\n" + text + "\nendstream");
-            }
-            objects[1] = "<< /Type /Pages /Kids [" + string.Join(" ", kids.ToArray()) + "] /Count " + pages + " >>";
+            var text = new StringBuilder("BT /F1 9 Tf 30 " + (lines.Count * 12 + 20) + " Td 12 TL\n");
+            foreach (string[] l in lines)
+                text.Append("(" + new string(string.Join("   |   ", l).Select(ch => ch > 126 ? '?' : ch).ToArray()).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ") Tj T*\n");
+            string[] objects = { "<< /Type /Catalog /Pages 2 0 R >>", "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 " + (lines.Count * 12 + 40) + "] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
+                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>", "<< /Length " + (text.Length + 2) + " >>\nstream\n" + text + "ET\nendstream" };
             var pdf = new StringBuilder("%PDF-1.4\n");
             var offsets = new List<int>();
-            for (int i = 0; i < objects.Count; i++)
+            for (int i = 0; i < objects.Length; i++)
             {
                 offsets.Add(pdf.Length);
                 pdf.Append((i + 1) + " 0 obj\n" + objects[i] + "\nendobj\n");
             }
             int xref = pdf.Length;
-            pdf.Append("xref\n0 " + (objects.Count + 1) + "\n0000000000 65535 f \n");
+            pdf.Append("xref\n0 6\n0000000000 65535 f \n");
             foreach (int o in offsets) pdf.Append(o.ToString("D10") + " 00000 n \n");
-            pdf.Append("trailer\n<< /Size " + (objects.Count + 1) + " /Root 1 0 R >>\nstartxref\n" + xref + "\n%%EOF\n");
+            pdf.Append("trailer\n<< /Size 6 /Root 1 0 R >>\nstartxref\n" + xref + "\n%%EOF\n");
             Send("application/pdf", "pdf", pdf.ToString());
         }
     }

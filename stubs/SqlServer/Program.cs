@@ -58,7 +58,6 @@ class TdsSession
                 else if (type == 16) { LoginAck(); Send(); }
                 else if (type == 1) { var r = new BinaryReader(new MemoryStream(m), Encoding.Unicode); SkipHeaders(r); Execute(Encoding.Unicode.GetString(m, (int)r.BaseStream.Position, m.Length - (int)r.BaseStream.Position), new List<NpgsqlParameter>(), 0xFD); Send(); }
                 else if (type == 3) { Rpc(m); Send(); }
-                else if (type == 6) { Done(0xFD, 0x20, 0); Send(); }
             }
         }
         catch (Exception) { }
@@ -127,9 +126,7 @@ class TdsSession
 
     void LoginAck()
     {
-        Token(0xE3, () => { o.Write((byte)1); BVarChar("broking"); BVarChar("master"); });
         Token(0xE3, () => { o.Write((byte)7); o.Write((byte)5); o.Write(Collation); o.Write((byte)0); });
-        Token(0xE3, () => { o.Write((byte)4); BVarChar("4096"); BVarChar("4096"); });
         Token(0xAD, () => { o.Write((byte)1); o.Write(new byte[] { 0x74, 0, 0, 4 }); BVarChar("SQL Server"); o.Write(new byte[] { 16, 0, 0, 0 }); });
         Done(0xFD, 0, 0);
     }
@@ -178,70 +175,46 @@ class TdsSession
     // Values reach PostgreSQL as text of unknown type, so that it infers the type from the statement
     static NpgsqlParameter Param(string name, object v) => new NpgsqlParameter { ParameterName = name ?? "", NpgsqlDbType = NpgsqlDbType.Unknown, Value = v ?? DBNull.Value };
 
+    // The parameter types that SqlClient sends for the pages' values: int, bit, datetime, decimal, (n)varchar
     static object Value(BinaryReader r)
     {
         byte t = r.ReadByte();
-        switch (t)
+        if (t == 0x26 || t == 0x68 || t == 0x6F)
         {
-            case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x6E:
-                {
-                    r.ReadByte();
-                    int len = r.ReadByte();
-                    if (len == 0) return null;
-                    byte[] b = r.ReadBytes(len);
-                    if (t == 0x68) return b[0] != 0 ? "1" : "0";
-                    if (t == 0x6D) return (len == 4 ? BitConverter.ToSingle(b) : BitConverter.ToDouble(b)).ToString("R", System.Globalization.CultureInfo.InvariantCulture);
-                    if (t == 0x6F)
-                        return len == 8 ? new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(b)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(b, 4) / 0.3)).ToString("yyyy-MM-dd HH:mm:ss.fff")
-                                        : new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(b)).AddMinutes(BitConverter.ToUInt16(b, 2)).ToString("yyyy-MM-dd HH:mm:ss");
-                    if (t == 0x6E) return (len == 4 ? BitConverter.ToInt32(b) / 10000m : (((long)BitConverter.ToInt32(b) << 32) | BitConverter.ToUInt32(b, 4)) / 10000m).ToString(System.Globalization.CultureInfo.InvariantCulture);
-                    return new BigInteger(b).ToString();
-                }
-            case 0x6A: case 0x6C:
-                {
-                    r.ReadByte(); r.ReadByte();
-                    int scale = r.ReadByte();
-                    int len = r.ReadByte();
-                    if (len == 0) return null;
-                    bool positive = r.ReadByte() == 1;
-                    string digits = new BigInteger(r.ReadBytes(len - 1), true).ToString().PadLeft(scale + 1, '0');
-                    return (positive ? "" : "-") + digits.Substring(0, digits.Length - scale) + (scale > 0 ? "." + digits.Substring(digits.Length - scale) : "");
-                }
-            case 0x28: case 0x2A:
-                {
-                    int scale = t == 0x2A ? r.ReadByte() : 0;
-                    int len = r.ReadByte();
-                    if (len == 0) return null;
-                    byte[] b = r.ReadBytes(len);
-                    var time = new byte[8];
-                    Array.Copy(b, 0, time, 0, len - 3);
-                    return new DateTime(1, 1, 1).AddDays(b[len - 3] | (b[len - 2] << 8) | (b[len - 1] << 16)).AddTicks((long)(BitConverter.ToInt64(time) * Math.Pow(10, 7 - scale))).ToString("yyyy-MM-dd HH:mm:ss.fffffff");
-                }
-            case 0xE7: case 0xA7: case 0xEF: case 0xAF: case 0xA5: case 0xAD:
-                {
-                    ushort max = r.ReadUInt16();
-                    bool text = t != 0xA5 && t != 0xAD;
-                    if (text) r.ReadBytes(5);
-                    byte[] b;
-                    if (max == 0xFFFF)
-                    {
-                        if (r.ReadUInt64() == ulong.MaxValue) return null;
-                        var ms = new MemoryStream();
-                        for (uint n; (n = r.ReadUInt32()) != 0;) ms.Write(r.ReadBytes((int)n));
-                        b = ms.ToArray();
-                    }
-                    else
-                    {
-                        ushort len = r.ReadUInt16();
-                        if (len == 0xFFFF) return null;
-                        b = r.ReadBytes(len);
-                    }
-                    if (!text) return b;
-                    return t == 0xE7 || t == 0xEF ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b);
-                }
-            default:
-                throw new NotSupportedException("TDS type 0x" + t.ToString("X2"));
+            r.ReadByte();
+            int len = r.ReadByte();
+            if (len == 0) return null;
+            byte[] b = r.ReadBytes(len);
+            if (t == 0x6F) return new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(b)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(b, 4) / 0.3)).ToString("yyyy-MM-dd HH:mm:ss.fff");
+            return new BigInteger(b).ToString();
         }
+        if (t == 0x6A || t == 0x6C)
+        {
+            r.ReadByte(); r.ReadByte();
+            int scale = r.ReadByte(), len = r.ReadByte();
+            if (len == 0) return null;
+            bool positive = r.ReadByte() == 1;
+            string digits = new BigInteger(r.ReadBytes(len - 1), true).ToString().PadLeft(scale + 1, '0');
+            return (positive ? "" : "-") + digits.Substring(0, digits.Length - scale) + (scale > 0 ? "." + digits.Substring(digits.Length - scale) : "");
+        }
+        if (t != 0xE7 && t != 0xA7 && t != 0xEF && t != 0xAF) throw new NotSupportedException("TDS type 0x" + t.ToString("X2"));
+        ushort max = r.ReadUInt16();
+        r.ReadBytes(5);
+        byte[] text;
+        if (max == 0xFFFF)
+        {
+            if (r.ReadUInt64() == ulong.MaxValue) return null;
+            var ms = new MemoryStream();
+            for (uint n; (n = r.ReadUInt32()) != 0;) ms.Write(r.ReadBytes((int)n));
+            text = ms.ToArray();
+        }
+        else
+        {
+            ushort len = r.ReadUInt16();
+            if (len == 0xFFFF) return null;
+            text = r.ReadBytes(len);
+        }
+        return t == 0xE7 || t == 0xEF ? Encoding.Unicode.GetString(text) : Encoding.Latin1.GetString(text);
     }
 
     static string Rewrite(string sql)
@@ -283,6 +256,7 @@ class TdsSession
         }
     }
 
+    // Column types: int (INTN 4 or 8), datetime, decimal (scale of the widest value), else nvarchar(max)
     void ResultSet(NpgsqlDataReader reader)
     {
         int n = reader.FieldCount;
@@ -293,26 +267,19 @@ class TdsSession
             reader.GetValues(row);
             rows.Add(row);
         }
-        var kinds = new Type[n];
-        var scales = new byte[n];
+        var types = new byte[n][];
         o.Write((byte)0x81);
         o.Write((ushort)n);
         for (int i = 0; i < n; i++)
         {
-            Type k = kinds[i] = reader.GetFieldType(i);
+            Type k = reader.GetFieldType(i);
+            byte scale = 0;
+            foreach (var row in rows) if (row[i] is decimal d) scale = Math.Max(scale, d.Scale);
+            types[i] = k == typeof(short) || k == typeof(int) ? new byte[] { 0x26, 4 } : k == typeof(long) ? new byte[] { 0x26, 8 } : k == typeof(DateTime) ? new byte[] { 0x6F, 8 } : k == typeof(decimal) ? new byte[] { 0x6A, 17, 38, scale }
+                : new byte[] { 0xE7, 0xFF, 0xFF, 0x09, 0x04, 0xD0, 0x00, 0x34 };
             o.Write(0);
             o.Write((ushort)1);
-            if (k == typeof(short) || k == typeof(int)) o.Write(new byte[] { 0x26, 4 });
-            else if (k == typeof(long)) o.Write(new byte[] { 0x26, 8 });
-            else if (k == typeof(bool)) o.Write(new byte[] { 0x68, 1 });
-            else if (k == typeof(float) || k == typeof(double)) o.Write(new byte[] { 0x6D, 8 });
-            else if (k == typeof(DateTime)) o.Write(new byte[] { 0x6F, 8 });
-            else if (k == typeof(decimal))
-            {
-                foreach (var row in rows) if (row[i] is decimal d) scales[i] = Math.Max(scales[i], d.Scale);
-                o.Write(new byte[] { 0x6A, 17, 38, scales[i] });
-            }
-            else { o.Write((byte)0xE7); o.Write((ushort)0xFFFF); o.Write(Collation); }
+            o.Write(types[i]);
             BVarChar(reader.GetName(i));
         }
         foreach (var row in rows)
@@ -321,32 +288,27 @@ class TdsSession
             for (int i = 0; i < n; i++)
             {
                 object v = row[i];
-                Type k = kinds[i];
-                if (k == typeof(decimal) || k == typeof(DateTime) || k == typeof(bool) || k == typeof(float) || k == typeof(double) || k == typeof(short) || k == typeof(int) || k == typeof(long))
+                byte t = types[i][0];
+                if (t == 0xE7)
                 {
-                    if (v is DBNull) { o.Write((byte)0); continue; }
-                    if (k == typeof(short) || k == typeof(int)) { o.Write((byte)4); o.Write(Convert.ToInt32(v)); }
-                    else if (k == typeof(long)) { o.Write((byte)8); o.Write((long)v); }
-                    else if (k == typeof(bool)) { o.Write((byte)1); o.Write((bool)v); }
-                    else if (k == typeof(DateTime)) { var t = (DateTime)v; o.Write((byte)8); o.Write((t.Date - new DateTime(1900, 1, 1)).Days); o.Write((uint)Math.Round(t.TimeOfDay.TotalMilliseconds * 0.3)); }
-                    else if (k == typeof(decimal))
-                    {
-                        decimal d = (decimal)v;
-                        o.Write((byte)17);
-                        o.Write((byte)(d < 0 ? 0 : 1));
-                        var mag = new byte[16];
-                        BigInteger.Abs(new BigInteger(d * (decimal)Math.Pow(10, scales[i]))).TryWriteBytes(mag, out _, true);
-                        o.Write(mag);
-                    }
-                    else { o.Write((byte)8); o.Write(Convert.ToDouble(v)); }
+                    byte[] b = v is DBNull ? null : Encoding.Unicode.GetBytes(Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture));
+                    o.Write(b == null ? ulong.MaxValue : (ulong)b.Length);
+                    if (b != null && b.Length > 0) { o.Write(b.Length); o.Write(b); }
+                    if (b != null) o.Write(0);
+                    continue;
                 }
-                else if (v is DBNull) o.Write(ulong.MaxValue);
+                o.Write(v is DBNull ? (byte)0 : types[i][1]);
+                if (v is DBNull) continue;
+                if (t == 0x26 && types[i][1] == 4) o.Write(Convert.ToInt32(v));
+                else if (t == 0x26) o.Write((long)v);
+                else if (t == 0x6F) { var d = (DateTime)v; o.Write((d.Date - new DateTime(1900, 1, 1)).Days); o.Write((uint)Math.Round(d.TimeOfDay.TotalMilliseconds * 0.3)); }
                 else
                 {
-                    byte[] b = Encoding.Unicode.GetBytes(Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture));
-                    o.Write((ulong)b.Length);
-                    if (b.Length > 0) { o.Write(b.Length); o.Write(b); }
-                    o.Write(0);
+                    decimal d = (decimal)v;
+                    o.Write((byte)(d < 0 ? 0 : 1));
+                    var mag = new byte[16];
+                    BigInteger.Abs(new BigInteger(d * (decimal)Math.Pow(10, types[i][3]))).TryWriteBytes(mag, out _, true);
+                    o.Write(mag);
                 }
             }
         }
