@@ -145,7 +145,7 @@ namespace DevExpress.Web.ASPxEditors
 
         protected override void Render(HtmlTextWriter w)
         {
-            string change = AutoPostBack ? PostBack("S") : ClientSideEvents.SelectedIndexChanged != null ? "(" + ClientSideEvents.SelectedIndexChanged + ")(" + ClientName + ",{})" : "";
+            string change = AutoPostBack ? PostBack("S") : ClientSideEvents.SelectedIndexChanged != null ? "(" + ClientSideEvents.SelectedIndexChanged + ")(window." + ClientName + ",{})" : "";
             w.Write("<select id='" + ClientID + "' name='" + UniqueID + "' onchange=\"" + HttpUtility.HtmlAttributeEncode(change) + "\">");
             ListEditItem selected = SelectedItem;
             foreach (ListEditItem i in items)
