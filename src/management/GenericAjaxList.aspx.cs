@@ -13,8 +13,6 @@ public partial class management_GenericAjaxList : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         Response.ContentType = "text/plain";
-        if (Session["userid"] == null)
-            return;
         SqlParameter text = new SqlParameter("@text", Request.QueryString["text"] + "%");
         DataTable dt;
         switch (Request.QueryString["detail"])
