@@ -276,7 +276,7 @@ class TdsSession
             byte scale = 0;
             foreach (var row in rows) if (row[i] is decimal d) scale = Math.Max(scale, d.Scale);
             types[i] = k == typeof(short) || k == typeof(int) ? new byte[] { 0x26, 4 } : k == typeof(long) ? new byte[] { 0x26, 8 } : k == typeof(DateTime) ? new byte[] { 0x6F, 8 } : k == typeof(decimal) ? new byte[] { 0x6A, 17, 38, scale }
-                : new byte[] { 0xE7, 0xFF, 0xFF, 0x09, 0x04, 0xD0, 0x00, 0x34 };
+                : new byte[] { 0xE7, 0xFF, 0xFF }.Concat(Collation).ToArray();
             o.Write(0);
             o.Write((ushort)1);
             o.Write(types[i]);
