@@ -61,9 +61,9 @@ insert into tbl_trans_Lastsegment values ('1', 5, 'COR0000001');
 -- Working days, ISIN prices, ISIN and client lists, transactions, charges, bills
 create table tbl_master_DpCalendar (cal_dp text, cal_dpId text, cal_date date);
 create table tbl_trans_DpPrice (dpp_dp text, dpp_isin text, dpp_date date, dpp_price numeric);
-create table tbl_master_isin (isin_code text primary key, isin_name text);
+create table tbl_master_isin (isin_code text primary key);
 create table tbl_master_NsdlClient (nc_dpId text, nc_benAccount text, nc_name text);
-create table tbl_trans_NsdlTransaction (nt_id serial primary key, nt_dpId text, nt_benAccount text, nt_isin text, nt_date date, nt_qty numeric);
+create table tbl_trans_NsdlTransaction (nt_id serial primary key, nt_dpId text, nt_benAccount text, nt_isin text, nt_date date);
 create table tbl_master_DpCharges (dpc_segmentId text, dpc_perTransaction numeric);
 insert into tbl_master_DpCharges values ('EXS0000001', 25);
 create table tbl_trans_DpBill (dpb_id serial primary key, dpb_billNumber text, dpb_dp text, dpb_dpId text, dpb_companyId text, dpb_segmentId text,

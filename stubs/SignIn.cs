@@ -1,6 +1,6 @@
 // Stand-in for the larger program's sign-in: sets the session values that the pages read
 // (userid, LastFinYear, FinYearEnd, userlastsegment) from the request, then goes to ReturnUrl.
-// No password: it is not a sign-in service. Mapped at /signin.axd in web.config.
+// No password: it is not a sign-in service.
 using System.Web;
 using System.Web.SessionState;
 
