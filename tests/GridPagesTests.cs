@@ -20,6 +20,9 @@ public class GridPagesTests
         var s = new Site(null);
         s.Get("/management/exchange.aspx");
         Assert.Contains("<script>SignOff();</script>", s.Html);
+        s.Get("/management/FXCMRatePopup.aspx?id=Add");
+        s.Post("", "", PopupPagesTests.Save);
+        Assert.Contains("<script>SignOff();</script>", s.Html);
     }
 
     [Fact]
@@ -99,11 +102,13 @@ public class GridPagesTests
         const string A = Kids + "AddressGrid$ef$";
         var s = Exchange("Address Exchange");
         s.Post(Kids + "AddressGrid", "New|");
+        s.Post(Kids + "AddressGrid", "Update|", A + "Country", "", A + "State", "");
+        s.Post(Kids + "AddressGrid", "New|");
         s.Post(A + "State", "C2", A + "Country", "2");
         Assert.Matches("_State'[^>]*><option value=\"3\"[^>]*>New York</option></select>", s.Html);
         s.Post(A + "City", "C3", A + "State", "3");
         s.Post(Kids + "AddressGrid", "Update|", A + "City", "4");
-        Assert.Equal("2|3|4|Exchanges", Site.Sql("select add_country, add_state, add_city, add_entity from tbl_master_address join tbl_master_Exchange on exh_cntId = add_cntId where exh_name = 'Address Exchange'"));
+        Assert.Equal("2|3|4|Exchanges\n||1|Exchanges", Site.Sql("select add_country, add_state, add_city, add_entity from tbl_master_address join tbl_master_Exchange on exh_cntId = add_cntId where exh_name = 'Address Exchange' order by 1"));
     }
 
     [Fact]

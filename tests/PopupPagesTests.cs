@@ -5,11 +5,13 @@ public class PopupPagesTests
 {
     static string Find(Site s, string pattern) => Regex.Match(s.Html, pattern).Groups[1].Value;
 
+    internal static readonly string[] Save = { "btnSave", "Save", "txtFromCurrency", "Euro", "txtFromCurrency_hidden", "2", "txtToCurrency", "Yen", "txtToCurrency_hidden", "5", "txtFXRate", "1.25", "DtAddRateDate", "1/2/2026" };
+
     static string Rate(string id, params string[] values)
     {
         var s = new Site();
         s.Get("/management/FXCMRatePopup.aspx?id=" + id);
-        s.Post("", "", new[] { "btnSave", "Save", "txtFromCurrency", "Euro", "txtFromCurrency_hidden", "2", "txtToCurrency", "Yen", "txtToCurrency_hidden", "5", "txtFXRate", "1.25", "DtAddRateDate", "1/2/2026" }.Concat(values).ToArray());
+        s.Post("", "", Save.Concat(values).ToArray());
         return Find(s, "alert\\('([^']*)'");
     }
 

@@ -77,6 +77,9 @@ public partial class management_FXCMRatePopup : System.Web.UI.Page
 
     protected void btnSave_Click(object sender, EventArgs e)
     {
+        if (Session["userid"] == null)
+            return;
+
         string From_Currency = "";
         string To_Currency = "";
 

@@ -100,7 +100,7 @@ public partial class management_exchange : System.Web.UI.Page, System.Web.Sessio
                 object oCountry = new object();
                 oCountry = currentGrid.GetRowValues(0, new string[] { "Country" });
 
-                if (oCountry != null)
+                if (oCountry != null && oCountry != DBNull.Value)
                 {
                     int Country = Convert.ToInt32(oCountry);
                     ASPxComboBox cbState = e.Editor as ASPxComboBox;
@@ -138,7 +138,7 @@ public partial class management_exchange : System.Web.UI.Page, System.Web.Sessio
             {
                 object oState = new object();
                 oState = currentGrid.GetRowValues(0, new string[] { "State" });
-                if (oState != null)
+                if (oState != null && oState != DBNull.Value)
                 {
                     int State = Convert.ToInt32(oState);
                     ASPxComboBox cbCity = e.Editor as ASPxComboBox;
@@ -555,10 +555,10 @@ public partial class management_exchange : System.Web.UI.Page, System.Web.Sessio
         ASPxGridView PhoneGrid = pc.FindControl("PhoneGrid") as ASPxGridView;
         
         
-        string Type = e.NewValues["phf_type"].ToString();
+        string Type = Convert.ToString(e.NewValues["phf_type"]);
         if (Type.ToString() == "Mobile")
         {
-            string MobileNumber = e.NewValues["phf_phoneNumber"].ToString();
+            string MobileNumber = Convert.ToString(e.NewValues["phf_phoneNumber"]);
             if (MobileNumber.Length != 10)
             {
                 e.RowError = "Enter Valid Mobile Number";

@@ -114,8 +114,10 @@ public partial class management_frm_Demat_RectifyCustomer : System.Web.UI.Page
             }
             UpdateCustomer();
         }
-        catch
-        { }
+        catch (Exception ex)
+        {
+            lblStatus.Text = ex.Message;
+        }
     }
     protected void UpdateCustomer()
     {
