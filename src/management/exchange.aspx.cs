@@ -109,7 +109,7 @@ public partial class management_exchange : System.Web.UI.Page, System.Web.Sessio
                 }
                 else
                 {
-                    //If Opening new row When No data exists
+                    //If Opening new row When No Country exists
 
                     int Country = 1;
 
@@ -147,7 +147,7 @@ public partial class management_exchange : System.Web.UI.Page, System.Web.Sessio
                 }
                 else
                 {
-                    //If opening new row When no data exists
+                    //If opening new row When no State exists
 
                     int State = 1;
                     ASPxComboBox cbCity = e.Editor as ASPxComboBox;
