@@ -31,18 +31,15 @@ public partial class management_FXCMRatePopup : System.Web.UI.Page
 
     private void filldata()
     {
-        System.Data.DataTable tabledata = new System.Data.DataTable();
-        tabledata = oDBEngine.GetDataTable("select * from Trans_FxMargin where FxMargin_ID='" + id.Replace("'", "''") + "'");
+        System.Data.DataTable tabledata = oDBEngine.GetDataTable("select * from Trans_FxMargin where FxMargin_ID='" + id.Replace("'", "''") + "'");
 
-        string[,] BRowData1;
-        BRowData1 = oDBEngine.GetFieldValue("Master_Currency", "isnull(rtrim(Currency_Name),'')+' ['+isnull(rtrim(Currency_AlphaCode),'')+']',Currency_id", "Currency_id='" + tabledata.Rows[0]["FxMargin_CurFrom"].ToString() + "'", 2);
-        txtFromCurrency.Text = BRowData1[0, 0].ToString().Trim().ToString();
-        txtFromCurrency_hidden.Text = BRowData1[0, 1].ToString().Trim().ToString();
+        string[,] FromCurrencyData = oDBEngine.GetFieldValue("Master_Currency", "isnull(rtrim(Currency_Name),'')+' ['+isnull(rtrim(Currency_AlphaCode),'')+']',Currency_id", "Currency_id='" + tabledata.Rows[0]["FxMargin_CurFrom"].ToString() + "'", 2);
+        txtFromCurrency.Text = FromCurrencyData[0, 0].Trim();
+        txtFromCurrency_hidden.Text = FromCurrencyData[0, 1].Trim();
 
-        string[,] BRowData2;
-        BRowData2 = oDBEngine.GetFieldValue("Master_Currency", "isnull(rtrim(Currency_Name),'')+' ['+isnull(rtrim(Currency_AlphaCode),'')+']',Currency_id", "Currency_id='" + tabledata.Rows[0]["FxMargin_CurTo"].ToString() + "'", 2);
-        txtToCurrency.Text = BRowData2[0, 0].ToString().Trim().ToString();
-        txtToCurrency_hidden.Text = BRowData2[0, 1].ToString().Trim().ToString();
+        string[,] ToCurrencyData = oDBEngine.GetFieldValue("Master_Currency", "isnull(rtrim(Currency_Name),'')+' ['+isnull(rtrim(Currency_AlphaCode),'')+']',Currency_id", "Currency_id='" + tabledata.Rows[0]["FxMargin_CurTo"].ToString() + "'", 2);
+        txtToCurrency.Text = ToCurrencyData[0, 0].Trim();
+        txtToCurrency_hidden.Text = ToCurrencyData[0, 1].Trim();
 
         DtAddRateDate.Value = Convert.ToDateTime(tabledata.Rows[0]["FxMargin_DateFrom"]);
         DtAddRateDate.ClientEnabled = false;
@@ -122,7 +119,7 @@ public partial class management_FXCMRatePopup : System.Web.UI.Page
         }
 
 
-        if (From_Currency.ToString() == To_Currency.ToString())
+        if (From_Currency == To_Currency)
         {
             this.Page.ClientScript.RegisterStartupScript(this.GetType(), "fxratealert", "alert('From Currency and To Currency can not be same.');", true);
             txtFromCurrency.Focus();
@@ -140,19 +137,16 @@ public partial class management_FXCMRatePopup : System.Web.UI.Page
         if (id == "Add")
         {
             string viewtype = JsStringEncode(id);
-            string clientstartupscript;
-            clientstartupscript = "";
-            clientstartupscript = "<script language='javascript'>window.opener.PopulateGrid('" + viewtype + "');window.close();</script>";
+            string clientstartupscript = "<script language='javascript'>window.opener.PopulateGrid('" + viewtype + "');window.close();</script>";
             ClientScript.RegisterStartupScript(this.GetType(), "JScript", clientstartupscript);
 
-            string AlertMsg1;
-            AlertMsg1 = "";
+            string AlertMsg;
 
-            int Count0 = oDBEngine.getCount("Trans_FxMargin", "FxMargin_DateFrom='" + (Convert.ToDateTime(DtAddRateDate.Value)).ToString() + "' and (FxMargin_CurFrom=" + From_Currency + " OR FxMargin_CurFrom=" + To_Currency + ") and (FxMargin_CurTo=" + To_Currency + " OR FxMargin_CurTo=" + From_Currency + ")");
-            if (Count0 > 0)
+            int Count = oDBEngine.getCount("Trans_FxMargin", "FxMargin_DateFrom='" + Convert.ToDateTime(DtAddRateDate.Value).ToString() + "' and (FxMargin_CurFrom=" + From_Currency + " OR FxMargin_CurFrom=" + To_Currency + ") and (FxMargin_CurTo=" + To_Currency + " OR FxMargin_CurTo=" + From_Currency + ")");
+            if (Count > 0)
             {
-                AlertMsg1 = "alert('This Combination Already Exist. !'); parent.editwin.close();";
-                System.Web.UI.ScriptManager.RegisterStartupScript(this, typeof(System.Web.UI.Page), this.UniqueID, AlertMsg1, true);
+                AlertMsg = "alert('This Combination Already Exist. !'); parent.editwin.close();";
+                System.Web.UI.ScriptManager.RegisterStartupScript(this, typeof(System.Web.UI.Page), this.UniqueID, AlertMsg, true);
                 return;
             }
 
@@ -177,7 +171,7 @@ public partial class management_FXCMRatePopup : System.Web.UI.Page
             strQuerystrlen[4] = "I";
             strQuerystrlen[5] = "D";
             strQuerystrlen[6] = "DE";
-            strQuerytypeval[1] = (Convert.ToDateTime(DtAddRateDate.Value)).ToString();
+            strQuerytypeval[1] = Convert.ToDateTime(DtAddRateDate.Value).ToString();
             strQuerytypeval[2] = From_Currency;
             strQuerytypeval[3] = To_Currency;
             strQuerytypeval[4] = System.Web.HttpContext.Current.Session["userid"].ToString();
@@ -214,25 +208,22 @@ public partial class management_FXCMRatePopup : System.Web.UI.Page
             strQuerytypeval[15] = "0";
 
             SQLProcedures.SelectProcedureArr("InsertFetchUpDel_FXCoversionMarginRate", strQuerystr, strQuerystrlen, strQuerytypeval);
-            AlertMsg1 = "alert('Successfully Saved'); parent.editwin.close();";
-            System.Web.UI.ScriptManager.RegisterStartupScript(this, typeof(System.Web.UI.Page), this.UniqueID, AlertMsg1, true);
+            AlertMsg = "alert('Successfully Saved'); parent.editwin.close();";
+            System.Web.UI.ScriptManager.RegisterStartupScript(this, typeof(System.Web.UI.Page), this.UniqueID, AlertMsg, true);
         }
         else
         {
             string viewtype = JsStringEncode(id);
-            string clientstartupscript;
-            clientstartupscript = "";
-            clientstartupscript = "<script language='javascript'>window.opener.PopulateGrid('" + viewtype + "');window.close();</script>";
+            string clientstartupscript = "<script language='javascript'>window.opener.PopulateGrid('" + viewtype + "');window.close();</script>";
             ClientScript.RegisterStartupScript(this.GetType(), "JScript", clientstartupscript);
-            string AlertMsg1;
-            AlertMsg1 = "";
+            string AlertMsg;
            
             // Check That Combination For Same Already Exist or Not
-            int Count0 = oDBEngine.getCount("Trans_FxMargin", "FxMargin_DateFrom='" + (Convert.ToDateTime(DtAddRateDate.Value)).ToString() + "' and FxMargin_CurFrom=" + From_Currency + " and FxMargin_CurTo=" + To_Currency + "");
-            if (Count0 == 0)
+            int Count = oDBEngine.getCount("Trans_FxMargin", "FxMargin_DateFrom='" + Convert.ToDateTime(DtAddRateDate.Value).ToString() + "' and FxMargin_CurFrom=" + From_Currency + " and FxMargin_CurTo=" + To_Currency + "");
+            if (Count == 0)
             {
-                AlertMsg1 = "alert('This Combination does not Exist. !'); parent.editwin.close();";
-                System.Web.UI.ScriptManager.RegisterStartupScript(this, typeof(System.Web.UI.Page), this.UniqueID, AlertMsg1, true);
+                AlertMsg = "alert('This Combination does not Exist. !'); parent.editwin.close();";
+                System.Web.UI.ScriptManager.RegisterStartupScript(this, typeof(System.Web.UI.Page), this.UniqueID, AlertMsg, true);
                 return;
             }
 
@@ -277,11 +268,11 @@ public partial class management_FXCMRatePopup : System.Web.UI.Page
             strQuerystrlen[10] = "I";
             strQuerystrlen[11] = "D";
             strQuerystrlen[12] = "DE";
-            strQuerytypeval[7] = (Convert.ToDateTime(DtAddRateDate.Value)).ToString();
+            strQuerytypeval[7] = Convert.ToDateTime(DtAddRateDate.Value).ToString();
             strQuerytypeval[8] = From_Currency;
             strQuerytypeval[9] = To_Currency;
             strQuerytypeval[10] = System.Web.HttpContext.Current.Session["userid"].ToString();
-            strQuerytypeval[11] = (oDBEngine.GetDate()).ToString();
+            strQuerytypeval[11] = oDBEngine.GetDate().ToString();
             strQuerytypeval[12] = txtFXRate.Text;
 
             strQuerystr[13] = "Delete_RateDate";
@@ -296,8 +287,8 @@ public partial class management_FXCMRatePopup : System.Web.UI.Page
 
             SQLProcedures.SelectProcedureArr("InsertFetchUpDel_FXCoversionMarginRate", strQuerystr, strQuerystrlen, strQuerytypeval);
            
-            AlertMsg1 = "alert('Successfully Saved'); parent.editwin.close();";
-            System.Web.UI.ScriptManager.RegisterStartupScript(this, typeof(System.Web.UI.Page), this.UniqueID, AlertMsg1, true);
+            AlertMsg = "alert('Successfully Saved'); parent.editwin.close();";
+            System.Web.UI.ScriptManager.RegisterStartupScript(this, typeof(System.Web.UI.Page), this.UniqueID, AlertMsg, true);
 
         }
 
