@@ -86,19 +86,17 @@ public partial class management_exchange : System.Web.UI.Page, System.Web.Sessio
             if (e.KeyValue != null)
             {
 
-                object oCountry = new object();
-                oCountry = currentGrid.GetRowValuesByKeyValue(e.KeyValue, new string[] { "Country" });
+                object oCountry = currentGrid.GetRowValuesByKeyValue(e.KeyValue, new string[] { "Country" });
                 if (oCountry == DBNull.Value) return;
                 int Country = Convert.ToInt32(oCountry);
 
-                ASPxComboBox cbCountry = e.Editor as ASPxComboBox;
-                FillStateCombo(cbCountry, Country);
-                cbCountry.Callback += new CallbackEventHandlerBase(cmbState_OnCallback);
+                ASPxComboBox cbState = e.Editor as ASPxComboBox;
+                FillStateCombo(cbState, Country);
+                cbState.Callback += new CallbackEventHandlerBase(cmbState_OnCallback);
             }
             else
             {
-                object oCountry = new object();
-                oCountry = currentGrid.GetRowValues(0, new string[] { "Country" });
+                object oCountry = currentGrid.GetRowValues(0, new string[] { "Country" });
 
                 if (oCountry != null && oCountry != DBNull.Value)
                 {
@@ -126,8 +124,7 @@ public partial class management_exchange : System.Web.UI.Page, System.Web.Sessio
         {
             if (e.KeyValue != null)
             {
-                object oState = new object();              
-                oState = currentGrid.GetRowValuesByKeyValue(e.KeyValue, new string[] { "State" });
+                object oState = currentGrid.GetRowValuesByKeyValue(e.KeyValue, new string[] { "State" });
                 if (oState == DBNull.Value) return;
                 int State = Convert.ToInt32(oState);
                 ASPxComboBox cbCity = e.Editor as ASPxComboBox;
@@ -136,8 +133,7 @@ public partial class management_exchange : System.Web.UI.Page, System.Web.Sessio
             }
             else
             {
-                object oState = new object();
-                oState = currentGrid.GetRowValues(0, new string[] { "State" });
+                object oState = currentGrid.GetRowValues(0, new string[] { "State" });
                 if (oState != null && oState != DBNull.Value)
                 {
                     int State = Convert.ToInt32(oState);
@@ -484,10 +480,10 @@ public partial class management_exchange : System.Web.UI.Page, System.Web.Sessio
         ASPxPageControl pc = pageControl.FindControl("ASPxPageControl2") as ASPxPageControl;
         ASPxGridView Grid = pc.FindControl("EmailGrid") as ASPxGridView;
         string cc_email="";
-        string username="";
+        string email="";
         try
         {
-            username=e.NewValues["eml_email"].ToString();
+            email=e.NewValues["eml_email"].ToString();
          }
         catch
         {
@@ -506,16 +502,16 @@ public partial class management_exchange : System.Web.UI.Page, System.Web.Sessio
         if (!Grid.IsNewRowEditing)
         {                       
             string id = e.Keys[0].ToString();
-            string[,] ccFieldValue = oDBEngine.GetFieldValue("tbl_master_email", "eml_email", " eml_email='" + username.Replace("'", "''") + "' and eml_id<>'" + id.Replace("'", "''") + "'", 1);
+            string[,] emailFieldValue = oDBEngine.GetFieldValue("tbl_master_email", "eml_email", " eml_email='" + email.Replace("'", "''") + "' and eml_id<>'" + id.Replace("'", "''") + "'", 1);
             string wMailID = "";
-            if (ccFieldValue[0, 0] != "n")
-                wMailID = ccFieldValue[0, 0];
-
-
-            string[,] emailFieldValue = oDBEngine.GetFieldValue("tbl_master_email", "eml_ccEmail", " eml_ccEmail='" + cc_email.Replace("'", "''") + "' and eml_id<>'" + id.Replace("'", "''") + "'", 1);
-            string ccMailID = "";
             if (emailFieldValue[0, 0] != "n")
-                ccMailID = emailFieldValue[0, 0];
+                wMailID = emailFieldValue[0, 0];
+
+
+            string[,] ccFieldValue = oDBEngine.GetFieldValue("tbl_master_email", "eml_ccEmail", " eml_ccEmail='" + cc_email.Replace("'", "''") + "' and eml_id<>'" + id.Replace("'", "''") + "'", 1);
+            string ccMailID = "";
+            if (ccFieldValue[0, 0] != "n")
+                ccMailID = ccFieldValue[0, 0];
 
 
             if (wMailID == "" && ccMailID == "")
@@ -525,16 +521,16 @@ public partial class management_exchange : System.Web.UI.Page, System.Web.Sessio
         }
         else
         {
-            string[,] ccFieldValue = oDBEngine.GetFieldValue("tbl_master_email", "eml_email", " eml_email='" + username.Replace("'", "''") + "'", 1);
+            string[,] emailFieldValue = oDBEngine.GetFieldValue("tbl_master_email", "eml_email", " eml_email='" + email.Replace("'", "''") + "'", 1);
             string wMailID = "";
-            if (ccFieldValue[0, 0] != "n")
-                wMailID = ccFieldValue[0, 0];
-
-
-            string[,] emailFieldValue = oDBEngine.GetFieldValue("tbl_master_email", "eml_ccEmail", " eml_ccEmail='" + cc_email.Replace("'", "''") + "'", 1);
-            string ccMailID = "";
             if (emailFieldValue[0, 0] != "n")
-                ccMailID = emailFieldValue[0, 0];
+                wMailID = emailFieldValue[0, 0];
+
+
+            string[,] ccFieldValue = oDBEngine.GetFieldValue("tbl_master_email", "eml_ccEmail", " eml_ccEmail='" + cc_email.Replace("'", "''") + "'", 1);
+            string ccMailID = "";
+            if (ccFieldValue[0, 0] != "n")
+                ccMailID = ccFieldValue[0, 0];
 
 
             if (wMailID == "" && ccMailID == "")
@@ -556,7 +552,7 @@ public partial class management_exchange : System.Web.UI.Page, System.Web.Sessio
         
         
         string Type = Convert.ToString(e.NewValues["phf_type"]);
-        if (Type.ToString() == "Mobile")
+        if (Type == "Mobile")
         {
             string MobileNumber = Convert.ToString(e.NewValues["phf_phoneNumber"]);
             if (MobileNumber.Length != 10)
