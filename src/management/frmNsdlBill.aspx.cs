@@ -64,17 +64,14 @@ public partial class management_frmNsdlBill : System.Web.UI.Page
     #endregion
     private void bindFrmToDate()
     {
-        DateTime StartDateLastFin;
-        DateTime EndDateLastFin;
-        StartDateLastFin = Convert.ToDateTime(Session["FinYearEnd"]);
+        DateTime StartDateLastFin = Convert.ToDateTime(Session["FinYearEnd"]);
         txtbillDate.Text = StartDateLastFin.ToString("dd-MM-yyyy");
         txtDueDate.Text = StartDateLastFin.AddDays(7).ToString("dd-MM-yyyy");
-        EndDateLastFin = StartDateLastFin.AddMonths(0);
-        cmbMonth.Value = String.Format("{0:MMM}", EndDateLastFin);
+        cmbMonth.Value = String.Format("{0:MMM}", StartDateLastFin);
     }
     protected void cmb_Callback(object source, CallbackEventArgsBase e)
     {
-       DataTable dtCompAndDP=new DataTable();
+       DataTable dtCompAndDP;
        financilaYear = System.Web.HttpContext.Current.Session["LastFinYear"].ToString();
         int month;
 
@@ -99,7 +96,7 @@ public partial class management_frmNsdlBill : System.Web.UI.Page
 
         SegmentId = dtCompAndDP.Rows[0][1].ToString();
 
-        billStartDate = "01 " + cmbMonth.SelectedItem.Text.ToString() + " " + financilaYear;
+        billStartDate = "01 " + cmbMonth.SelectedItem.Text + " " + financilaYear;
 
         DateTime LastDayofMonth = new DateTime(Convert.ToInt32(financilaYear),   month, 1);
         LastDayofMonth = LastDayofMonth.AddMonths(1);
@@ -107,7 +104,7 @@ public partial class management_frmNsdlBill : System.Web.UI.Page
         billEndDate = string.Format("{0:dd MMMM yyyy}",LastDayofMonth);
         dueDate = txtbillDate.Text;
 
-        if (e.Parameter.ToString() == "0")
+        if (e.Parameter == "0")
         {
             SqlConnection con = new SqlConnection(ConfigurationManager.AppSettings["DBConnectionDefault"]);
         
@@ -142,7 +139,7 @@ public partial class management_frmNsdlBill : System.Web.UI.Page
             }
         }
 
-        else if (e.Parameter.ToString() == "1")
+        else if (e.Parameter == "1")
         {
             SqlConnection con = new SqlConnection(ConfigurationManager.AppSettings["DBConnectionDefault"]);
             try
@@ -156,7 +153,7 @@ public partial class management_frmNsdlBill : System.Web.UI.Page
                 cmd.Parameters.AddWithValue("@DpId", dpId);
                 cmd.Parameters.AddWithValue("@user", Session["userid"]);
                 cmd.Parameters.AddWithValue("@DPChargeMembers_SegmentID", SegmentId);
-                cmd.Parameters.AddWithValue("@param", ddlBillOrder.SelectedItem.Value.ToString());
+                cmd.Parameters.AddWithValue("@param", ddlBillOrder.SelectedItem.Value);
                 cmd.Parameters.AddWithValue("@DueDate", txtDueDate.Value);
                 cmd.CommandTimeout = 0;
                 SqlDataAdapter da = new SqlDataAdapter();
@@ -177,7 +174,7 @@ public partial class management_frmNsdlBill : System.Web.UI.Page
             }
         }
 
-        else if (e.Parameter.ToString() == "2")
+        else if (e.Parameter == "2")
         {
             string dpType="NSDL";
             SqlConnection con = new SqlConnection(ConfigurationManager.AppSettings["DBConnectionDefault"]);
@@ -201,7 +198,7 @@ public partial class management_frmNsdlBill : System.Web.UI.Page
                     con.Dispose();
             }
         }
-        else if (e.Parameter.ToString() == "3")
+        else if (e.Parameter == "3")
         {
             SqlConnection con = new SqlConnection(ConfigurationManager.AppSettings["DBConnectionDefault"]);
             try
