@@ -40,9 +40,9 @@ public partial class management_frm_Demat_RectifyCustomer : System.Web.UI.Page
         string[] arrDPClient = sourceDPClient.Split('-');
         sourceDPID = arrDPClient[0].Trim();
         sourceClient = arrDPClient[1].Trim();
-        sett_num_type = Request.QueryString["SettNumType"]; ;
+        sett_num_type = Request.QueryString["SettNumType"];
         isin = Request.QueryString["ISIN"];
-        qty = Request.QueryString["Qty"]; ;
+        qty = Request.QueryString["Qty"];
 
         bindGrid(transactionid);       
     }
